@@ -40,9 +40,8 @@ public class FogOfWar : MonoBehaviour
         // maps to one pixel.
         Vector2 texCoord = new Vector2(worldPos.x / textureWidth, worldPos.y / textureHeight);
 
-        // The half-size of the cleared square is radius times texture width, e.g. 5 times 256
-        // gives 1280 pixels each way.
-        int centerX = Mathf.RoundToInt(radius * textureWidth);
+        // The half-size of the cleared square is the radius in pixels, e.g. 5 gives 5 pixels each way.
+        int centerX = Mathf.RoundToInt(radius);
 
         for (int x = -centerX; x <= centerX; x++)
         {
