@@ -105,8 +105,9 @@ public class PlayerShoot : MonoBehaviour
     
     public void AddAmmo(int amount)
     {
-        // Ammo is capped at maxAmmo; the counter text is not refreshed here.
+        // Ammo is capped at maxAmmo.
         currentAmmo = Mathf.Min(currentAmmo + amount, maxAmmo);
+        TextAmmoChange();
     }
     
     public void TextAmmoChange()
