@@ -9,6 +9,7 @@ public class HitScanShooter : MonoBehaviour
     [SerializeField] private LayerMask hitLayers;
     [SerializeField] private LineRenderer bulletTracer;
     [SerializeField] private ParticleSystem impactEffect;
+    [SerializeField] private ParticleSystem muzzleFlash;
     [SerializeField] private AudioClip shootSound;
     [SerializeField] private AudioClip reloadSound;
     [SerializeField] private AudioClip emptySound;
@@ -103,6 +104,7 @@ public class HitScanShooter : MonoBehaviour
 
     void PlayMuzzleFlash()
     {
+        if (muzzleFlash != null) muzzleFlash.Play();
     }
 
     void HandleHit(RaycastHit2D hit)
