@@ -17,10 +17,10 @@ while (!Engine.quit && (line = Console.ReadLine()) != null)
 
 public static class Play
 {
-    public static void Start()
+    public static void Start(int scene = 0)
     {
         Engine.Scenes = Scenes.All;
-        SceneManager.LoadScene(0);
+        SceneManager.LoadScene(scene);
         Engine.Frame();
     }
 
@@ -35,9 +35,9 @@ public static class Play
         }
         else if (words[0] == "click")
         {
-            MonoBehaviour target = Engine.Objects.Where(o => o.activeInHierarchy && o.name == words[1])
-                .SelectMany(o => o.GetComponents<MonoBehaviour>()).FirstOrDefault(b => b.GetType().GetMethod(words[2]) != null);
-            var method = target?.GetType().GetMethod(words[2]);
+            var (target, method) = Engine.Objects.Where(o => o.activeInHierarchy && o.name == words[1])
+                .SelectMany(o => o.GetComponents<MonoBehaviour>()).Select(b => (b, b.GetType().GetMethod(words[2])))
+                .FirstOrDefault(c => c.Item2 != null);
             if (method == null) Console.WriteLine("nothing to click");
             else method.Invoke(target, method.GetParameters().Length == 0 ? null : new object[] { words.Length > 3 ? int.Parse(words[3]) : 0 });
         }

@@ -17,12 +17,10 @@ public class GameTests
     void Load(int scene)
     {
         Console.SetOut(output);
-        Engine.Scenes = Scenes.All;
         Engine.quit = Menu.GameIsPaused = false;
         Time.timeScale = 1;
         Input.mousePosition = Vector3.zero;
-        SceneManager.LoadScene(scene);
-        Play.Run("1");
+        Play.Start(scene);
     }
 
     static void Run(params string[] commands) => Array.ForEach(commands, c => Play.Run(c));
