@@ -72,7 +72,7 @@ public class Enemy : MonoBehaviour
         // A single ray toward the player decides whether a detour is needed; there is no real path
         // search.
         Vector2 directionToPlayer = (player.position - transform.position).normalized;
-        RaycastHit2D hit = Physics2D.Raycast(transform.position, directionToPlayer, Mathf.Infinity, obstacleLayer);
+        RaycastHit2D hit = Physics2D.Raycast(transform.position, directionToPlayer, Vector2.Distance(transform.position, player.position), obstacleLayer);
 
         if (hit.collider != null)
         {

@@ -251,6 +251,12 @@ public class GameTests
         Enemy.OnEnemyDeath = null;
         Assert.Equal(1, deaths);
         Assert.Null(Find("Enemy1"));
+        GameObject wallBehindThePlayer = new GameObject("WallBehindThePlayer");
+        wallBehindThePlayer.layer = Scenes.ObstacleLayer;
+        wallBehindThePlayer.AddComponent<CircleCollider2D>();
+        wallBehindThePlayer.transform.position = new Vector3(0, 6, 0);
+        Run("60");
+        Assert.Equal(0.316f, Find("Enemy2").GetComponent<Rigidbody2D>().velocity.normalized.y, 2);
     }
 
     [Fact]
