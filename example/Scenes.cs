@@ -45,7 +45,8 @@ public static class Scenes
 
     static void Camera(float x, float y)
     {
-        GameObject camera = Make("Main Camera", x, y);
+        GameObject camera = Make("Main Camera");
+        camera.transform.localPosition = new Vector3(x, y, -10);
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
     }

@@ -76,7 +76,7 @@ public class PlayerShoot : MonoBehaviour
         
         // The shot aims from the fire point to the mouse, then adds up to spreadAngle degrees of
         // spread.
-        Vector2 shootDirection = (mainCam.ScreenToWorldPoint(Input.mousePosition) - firePoint.position).normalized;
+        Vector2 shootDirection = ((Vector2)(mainCam.ScreenToWorldPoint(Input.mousePosition) - firePoint.position)).normalized;
         float spread = Random.Range(-spreadAngle, spreadAngle);
         shootDirection = Quaternion.Euler(0, 0, spread) * shootDirection;
 
