@@ -9,6 +9,7 @@ public class Death : MonoBehaviour
     public void Restart()
     {
         Time.timeScale = 1;
+        Menu.GameIsPaused = false;
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
     }
 

@@ -25,6 +25,8 @@ public class Menu : MonoBehaviour
     public void NextLevel()
     {
         //Загружаем следующию сцену
+        Time.timeScale = 1.0f;
+        GameIsPaused = false;
         SceneManager.LoadScene((SceneManager.GetActiveScene().buildIndex+1) % SceneCount);
     }
 
@@ -34,12 +36,16 @@ public class Menu : MonoBehaviour
     public void LoadLevel(int index = 0)
     {
         //Загружаем сцену по индексу
+        Time.timeScale = 1.0f;
+        GameIsPaused = false;
         SceneManager.LoadScene(index%SceneCount);
     }
 
     public void ExitToMenu()
     {
         //Загружаем главное меню
+        Time.timeScale = 1.0f;
+        GameIsPaused = false;
         SceneManager.LoadScene(0);
     }
     

@@ -74,8 +74,13 @@ public class GameTests
         Run("1 Escape", "click Menu Resume");
         Assert.Null(Find("PausePanel"));
         Assert.Equal(1, Time.timeScale);
-        Run("click Menu ExitToMenu", "1");
+        Run("1 Escape", "click Menu ExitToMenu", "1");
         Assert.Equal(0, Scene);
+        Assert.Equal((1f, false), (Time.timeScale, Menu.GameIsPaused));
+        Run("click Menu LoadLevel 2", "1", "1 Escape", "click Menu LoadLevel 3", "1");
+        Assert.Equal((1f, false), (Time.timeScale, Menu.GameIsPaused));
+        Run("1 Escape", "click Menu NextLevel", "1");
+        Assert.Equal((1f, false), (Time.timeScale, Menu.GameIsPaused));
     }
 
     [Fact]
@@ -284,11 +289,13 @@ public class GameTests
         Load(3);
         RunUntil(() => Find("RestartPanel") != null);
         Assert.Equal(0, Time.timeScale);
-        Run("click Player Restart", "1");
+        Run("1 Escape", "click Player Restart", "1");
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(3, Scene);
         Assert.Null(Find("RestartPanel"));
         Assert.Equal(12, Find("Enemy").transform.position.x, 1);
+        Run("1 Escape");
+        Assert.NotNull(Find("PausePanel"));
     }
 
     [Fact]
