@@ -37,7 +37,7 @@ public class HitScanShooter : MonoBehaviour
 
     void Update()
     {
-        if (isReloading) return;
+        if (isReloading || Menu.GameIsPaused) return;
 
         // Unlike automatic fire, this needs a fresh press per shot.
         if (Input.GetButtonDown("Fire1") && Time.time >= nextFireTime)

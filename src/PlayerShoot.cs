@@ -36,7 +36,7 @@ public class PlayerShoot : MonoBehaviour
 
     void Update()
     {
-        if (isReloading) return;
+        if (isReloading || Menu.GameIsPaused) return;
 
         HandleAiming();
 
