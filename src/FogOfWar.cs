@@ -41,11 +41,11 @@ public class FogOfWar : MonoBehaviour
         Vector2 texCoord = new Vector2(worldPos.x / textureWidth, worldPos.y / textureHeight);
 
         // The half-size of the cleared square is the radius in pixels, e.g. 5 gives 5 pixels each way.
-        int centerX = Mathf.RoundToInt(radius);
+        int pixelRadius = Mathf.RoundToInt(radius);
 
-        for (int x = -centerX; x <= centerX; x++)
+        for (int x = -pixelRadius; x <= pixelRadius; x++)
         {
-            for (int y = -centerX; y <= centerX; y++)
+            for (int y = -pixelRadius; y <= pixelRadius; y++)
             {
                 int px = Mathf.RoundToInt(texCoord.x * textureWidth) + x;
                 int py = Mathf.RoundToInt(texCoord.y * textureHeight) + y;
