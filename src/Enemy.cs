@@ -76,7 +76,6 @@ public class Enemy : MonoBehaviour
 
         if (hit.collider != null)
         {
-            Vector2 hitPoint = hit.point;
             // The detour side is chosen at random each recalculation, 2 units perpendicular to the
             // player direction.
             Vector2 avoidanceDirection = Vector2.Perpendicular(directionToPlayer) * (Random.value > 0.5f ? 1 : -1);
